@@ -1,0 +1,12 @@
+namespace My {
+    [global::System.CodeDom.Compiler.GeneratedCode("MyTemplate", "8.0.0.0")]
+    [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
+    class MyComputer : Microsoft.VisualBasic.Devices.Computer {
+
+        [global::System.Diagnostics.DebuggerHidden()]
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Never)]
+        public MyComputer() : 
+                base() {
+        }
+    }
+}

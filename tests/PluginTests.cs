@@ -202,4 +202,41 @@ public class PluginTests
         }
         Assert.Contains("LEDBlinky handle indicates that prior instance has terminated.", Log("gx.log"));
     }
+
+    [Fact]
+    public void ConfigureStartsConfigToolOfCurrentFolder()
+    {
+        string FrontEndFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        string ConfigFolder = Path.Combine(FrontEndFolder, "plugins", "LEDBLinky");
+        string ConfigLog = Path.Combine(ConfigFolder, "LEDBlinkyConfig.log");
+        string TestFolder = Directory.GetCurrentDirectory();
+
+        Directory.CreateDirectory(ConfigFolder);
+        File.Copy(Path.Combine(PluginFolder, "LEDBlinkyConfig.exe"), Path.Combine(ConfigFolder, "LEDBlinkyConfig.exe"));
+        Directory.SetCurrentDirectory(FrontEndFolder);
+        try {
+            new Plugin().Configure();
+        }
+        finally {
+            Directory.SetCurrentDirectory(TestFolder);
+        }
+        for (int Tries = 0; Tries < 100 && File.Exists(ConfigLog) == false; Tries++) {
+            System.Threading.Thread.Sleep(100);
+        }
+
+        Assert.Equal("3\n", File.ReadAllText(ConfigLog));
+        Directory.Delete(FrontEndFolder, true);
+    }
+
+    [Fact]
+    public void AppGetEventGivesQueuedEventsInOrderThenEmpty()
+    {
+        Plugin Plugin = new Plugin();
+
+        Plugin.GameExEventQueue = new System.Collections.ArrayList { "first", "second" };
+
+        Assert.Equal("first", Plugin.App_GetEvent);
+        Assert.Equal("second", Plugin.App_GetEvent);
+        Assert.Equal("", Plugin.App_GetEvent);
+    }
 }

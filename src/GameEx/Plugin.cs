@@ -308,32 +308,32 @@ namespace GameEx
         {
             string Result;
 
-            // These numbers must match the FE_EVENT constants. Unknown ids give an empty name.
-            if (nEventID == 1) {
+            // Unknown ids give an empty name.
+            if (nEventID == FE_EVENT_FE_START) {
                 Result = "FE_START";
             }
-            else if (nEventID == 2) {
+            else if (nEventID == FE_EVENT_FE_QUIT) {
                 Result = "FE_QUIT";
             }
-            else if (nEventID == 3) {
+            else if (nEventID == FE_EVENT_GAME_START) {
                 Result = "GAME_START";
             }
-            else if (nEventID == 4) {
+            else if (nEventID == FE_EVENT_GAME_QUIT) {
                 Result = "GAME_QUIT";
             }
-            else if (nEventID == 5) {
+            else if (nEventID == FE_EVENT_SCREENSAVER_START) {
                 Result = "SCREENSAVER_START";
             }
-            else if (nEventID == 6) {
+            else if (nEventID == FE_EVENT_SCREENSAVER_QUIT) {
                 Result = "SCREENSAVER_QUIT";
             }
-            else if (nEventID == 7) {
+            else if (nEventID == FE_EVENT_EMULATOR_SELECTED) {
                 Result = "EMULATOR_SELECTED";
             }
-            else if (nEventID == 8) {
+            else if (nEventID == FE_EVENT_LIST_SELECTED) {
                 Result = "LIST_SELECTED";
             }
-            else if (nEventID == 9) {
+            else if (nEventID == FE_EVENT_GAME_SELECTED) {
                 Result = "GAME_SELECTED";
             }
             else {
@@ -564,44 +564,44 @@ namespace GameEx
 
         public bool Event_GameExControl(int Type)
         {
-            switch (Type) {
-                case 0/*Up*/: {
+            switch ((GameExControl_Type)Type) {
+                case GameExControl_Type.Up: {
                         break;
                     }
-                case 1/*Down*/: {
+                case GameExControl_Type.Down: {
                         break;
                     }
-                case 2/*Left*/: {
+                case GameExControl_Type.Left: {
                         break;
                     }
-                case 3/*Right*/: {
+                case GameExControl_Type.Right: {
                         break;
                     }
-                case 4/*SelectEnter*/: {
+                case GameExControl_Type.SelectEnter: {
                         break;
                     }
-                case 5/*Back*/: {
+                case GameExControl_Type.Back: {
                         break;
                     }
-                case 6/*Home*/: {
+                case GameExControl_Type.Home: {
                         break;
                     }
-                case 7/*PageUp*/: {
+                case GameExControl_Type.PageUp: {
                         break;
                     }
-                case 8/*PageDown*/: {
+                case GameExControl_Type.PageDown: {
                         break;
                     }
-                case 9/*AlphaPageUp*/: {
+                case GameExControl_Type.AlphaPageUp: {
                         break;
                     }
-                case 10/*AlphaPageDown*/: {
+                case GameExControl_Type.AlphaPageDown: {
                         break;
                     }
-                case 11/*VolumeUp*/: {
+                case GameExControl_Type.VolumeUp: {
                         break;
                     }
-                case 12/*VolumeDown*/: {
+                case GameExControl_Type.VolumeDown: {
                         break;
                     }
             }

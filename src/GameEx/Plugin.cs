@@ -156,7 +156,7 @@ namespace GameEx
         {
             bool Result = false;
             Process LEDBlinky;
-            IntPtr LastLEDBlinkyHandle = new IntPtr(0);
+            IntPtr LastLEDBlinkyHandle = IntPtr.Zero;
 
             try {
                 Result = false;
@@ -469,10 +469,9 @@ namespace GameEx
 
             // The game info is copied out of the front end's memory. If no object comes back, a
             // default with null fields is used.
-            object BoxedInfo = Marshal.PtrToStructure(InfoPtr, ((object)Info).GetType());
+            object BoxedInfo = Marshal.PtrToStructure(InfoPtr, Info.GetType());
 
-            Game_Info test = default(Game_Info);
-            Info = (BoxedInfo == null) ? test : (Game_Info)(BoxedInfo);
+            Info = (BoxedInfo == null) ? default(Game_Info) : (Game_Info)BoxedInfo;
 
             if (LaunchLEDBlinky() == false) {
                 return;
@@ -488,10 +487,9 @@ namespace GameEx
             bool Result;
             Game_Info Info = new Game_Info();
 
-            object BoxedInfo = Marshal.PtrToStructure(InfoPtr, ((object)Info).GetType());
+            object BoxedInfo = Marshal.PtrToStructure(InfoPtr, Info.GetType());
 
-            Game_Info test = default(Game_Info);
-            Info = (BoxedInfo == null) ? test : (Game_Info)(BoxedInfo);
+            Info = (BoxedInfo == null) ? default(Game_Info) : (Game_Info)BoxedInfo;
 
             string EmuName = Strings.UCase(Info.EmulatorName);
 

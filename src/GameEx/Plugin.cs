@@ -84,7 +84,7 @@ namespace GameEx
         private const int FE_EVENT_GAME_SELECTED = 9;           //GEX: GameSelect
 
         [DllImport("user32.dll", EntryPoint="SendMessage", CharSet=CharSet.Auto, SetLastError=true)]
-        private static extern IntPtr SendMessage (System.Runtime.InteropServices.HandleRef hWnd, uint Msg, IntPtr wParam, ref COPYDATASTRUCT lParam);
+        private static extern IntPtr SendMessage (HandleRef hWnd, uint Msg, IntPtr wParam, ref COPYDATASTRUCT lParam);
 
         [DllImport("user32", EntryPoint="FindWindowA", SetLastError=true)]
         private static extern IntPtr FindWindow(string lpClassName, string lpWindowName);
@@ -265,10 +265,10 @@ namespace GameEx
                     WriteToFile("Sending event message [" + EventIDToName(nEventID) + " " + sMsgParams + "].", sLogFile);
                 }
 
-                System.Runtime.InteropServices.HandleRef hWNd = new System.Runtime.InteropServices.HandleRef(null, wLEDBlinkyHandle);
+                HandleRef hWnd = new HandleRef(null, wLEDBlinkyHandle);
 
                 //send to LEDBlinky
-                Res = SendMessage(hWNd, WM_COPYDATA, IntPtr.Zero, ref MSG);
+                Res = SendMessage(hWnd, WM_COPYDATA, IntPtr.Zero, ref MSG);
                 // This keeps the plugin object reachable until the blocking SendMessage call has
                 // returned.
                 GC.KeepAlive(this);
